@@ -1,0 +1,30 @@
+using UnityEngine;
+using System;
+using UnityEngine.UI;
+using UnityEngine.UI;
+
+public class StorePay : MonoBehaviour {
+
+
+    /// <summary>
+    /// Serializable lets Unity show and save these fields in the Inspector.
+    /// </summary>
+    [Serializable]
+    public struct GarnozoStruct
+    {
+        public GameObject Day;
+        public Button SignInButton;
+        public GameObject AlreadyImage;
+    
+    }
+
+    // Use this for initialization
+    void Start () {
+	
+	}
+	
+	// Update is called once per frame
+	void Update () {
+	    
+	}
+}
