@@ -85,41 +85,23 @@ public class PayControl : MonoBehaviour
     {
         if (PlayerPrefs.GetInt("CoinGiftPay") == 1)
         {
-            if (System.DateTime.Now.Year > PlayerPrefs.GetInt("CoinPayYear"))
+            if (System.DateTime.Now.Date > new System.DateTime(PlayerPrefs.GetInt("CoinPayYear"), PlayerPrefs.GetInt("CoinPayMonth"), PlayerPrefs.GetInt("CoinPayDay")))
             {
-                if (System.DateTime.Now.Month > PlayerPrefs.GetInt("CoinPayMonth"))
-                {
-                    if (System.DateTime.Now.Day > PlayerPrefs.GetInt("CoinPayDay"))
-                    {
-                        PlayerPrefs.SetInt("CoinGiftPay", 0);
-                    }
-                }
+                PlayerPrefs.SetInt("CoinGiftPay", 0);
             }
         }
         else if (PlayerPrefs.GetInt("GemsGiftPay") == 1)
         {
-            if (System.DateTime.Now.Year > PlayerPrefs.GetInt("GemsPayYear"))
+            if (System.DateTime.Now.Date > new System.DateTime(PlayerPrefs.GetInt("GemsPayYear"), PlayerPrefs.GetInt("GemsPayMonth"), PlayerPrefs.GetInt("GemsPayDay")))
             {
-                if (System.DateTime.Now.Month > PlayerPrefs.GetInt("GemsPayMonth"))
-                {
-                    if (System.DateTime.Now.Day > PlayerPrefs.GetInt("GemsPayDay"))
-                    {
-                        PlayerPrefs.SetInt("GemsGiftPay", 0);
-                    }
-                }
+                PlayerPrefs.SetInt("GemsGiftPay", 0);
             }
         }
         else if (PlayerPrefs.GetInt("LuckGiftPay") == 1)
         {
-            if (System.DateTime.Now.Year > PlayerPrefs.GetInt("LuckPayYear"))
+            if (System.DateTime.Now.Date > new System.DateTime(PlayerPrefs.GetInt("LuckPayYear"), PlayerPrefs.GetInt("LuckPayMonth"), PlayerPrefs.GetInt("LuckPayDay")))
             {
-                if (System.DateTime.Now.Month > PlayerPrefs.GetInt("LuckPayMonth"))
-                {
-                    if (System.DateTime.Now.Day > PlayerPrefs.GetInt("LuckPayDay"))
-                    {
-                        PlayerPrefs.SetInt("LuckGiftPay", 0);
-                    }
-                }
+                PlayerPrefs.SetInt("LuckGiftPay", 0);
             }
         }
     }
@@ -569,6 +551,7 @@ public class PayControl : MonoBehaviour
     {
         if (str == "支付失败")
         {
+            StartCoroutine(TextTiShi(str));
         }
     }
 
@@ -579,6 +562,7 @@ public class PayControl : MonoBehaviour
     {
         if (str == "支付取消")
         {
+            StartCoroutine(TextTiShi(str));
         }
     }
     #endregion

@@ -113,16 +113,19 @@ public class ShopTests
         Assert.Equal("Tactics3[1]", Gifts());
     }
 
-    [Fact]
-    public void BoughtGiftIsNotOffered()
+    [Theory]
+    [InlineData(0, "")]
+    [InlineData(-1, "Tactics3[1]")]
+    public void GiftBoughtBeforeTodayIsOfferedAgain(int days, string gifts)
     {
         Begin("3");
+        DateTime bought = DateTime.Now.AddDays(days);
         PlayerPrefs.SetInt("GemsGiftPay", 1);
-        PlayerPrefs.SetInt("GemsPayYear", DateTime.Now.Year);
-        PlayerPrefs.SetInt("GemsPayMonth", DateTime.Now.Month);
-        PlayerPrefs.SetInt("GemsPayDay", DateTime.Now.Day);
+        PlayerPrefs.SetInt("GemsPayYear", bought.Year);
+        PlayerPrefs.SetInt("GemsPayMonth", bought.Month);
+        PlayerPrefs.SetInt("GemsPayDay", bought.Day);
         Open("MainScene");
-        Assert.Equal("", Gifts());
+        Assert.Equal(gifts, Gifts());
     }
 
     [Fact]
@@ -164,6 +167,25 @@ public class ShopTests
             Assert.Equal(orders[number - 1], UnityPlayer.order);
         }
         Assert.Equal((0, 0), (Coins, Gems));
+    }
+
+    [Fact]
+    public void FailureAndCancelShowForOneSecond()
+    {
+        Begin("1");
+        Host.Command("pay 1");
+        Assert.Equal("支付失败", Host.Pay._text.text);
+        Host.Command("wait 0.5");
+        Assert.Equal("支付失败", Host.Pay._text.text);
+        Host.Command("wait 0.5");
+        Assert.Equal("", Host.Pay._text.text);
+        Host.Pay.gameObject.SendMessage("onPayFailResponse", "支付取消");
+        Assert.Equal("支付取消", Host.Pay._text.text);
+        Host.Command("wait 1");
+        Assert.Equal("", Host.Pay._text.text);
+        Host.Pay.gameObject.SendMessage("onErrorResponse", "支付取消");
+        Host.Pay.gameObject.SendMessage("onPayFailResponse", "支付失败");
+        Assert.Equal("", Host.Pay._text.text);
     }
 
     [Fact]
