@@ -56,7 +56,8 @@ public static class Host
 
     public static void Wait(float seconds)
     {
-        for (int frame = 0; frame < Math.Round(seconds / Time.deltaTime); frame++)
+        double frames = Math.Round(seconds / Time.deltaTime);
+        for (int frame = 0; frame < frames; frame++)
         {
             PlayerLoop.Frame();
         }

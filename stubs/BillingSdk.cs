@@ -34,8 +34,14 @@ namespace com.unity3d.player
         {
             order = new[] { propID, money, name };
             paidID = Paid ? propID : null;
-            bool item = int.Parse(propID) >= 3;
-            Answer(Paid ? (item ? "DwonZuanShi" : "onPaySuccessful") : "onErrorResponse", Paid ? "支付成功" : "支付失败");
+            if (Paid)
+            {
+                Answer(IsItem(propID) ? "DwonZuanShi" : "onPaySuccessful", "支付成功");
+            }
+            else
+            {
+                Answer("onErrorResponse", "支付失败");
+            }
         }
 
         /// <summary>
@@ -45,8 +51,16 @@ namespace com.unity3d.player
         {
             if (paidID != null)
             {
-                Answer(int.Parse(paidID) >= 3 ? "Reissue_DwonZuanShi" : "Reissue_onPaySuccessful", paidID);
+                Answer(IsItem(paidID) ? "Reissue_DwonZuanShi" : "Reissue_onPaySuccessful", paidID);
             }
+        }
+
+        /// <summary>
+        /// 道具ID 3 到 6 是道具，0 到 2 是礼包
+        /// </summary>
+        static bool IsItem(string propID)
+        {
+            return int.Parse(propID) >= 3;
         }
 
         static void Answer(string method, string value)
