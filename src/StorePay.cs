@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using UnityEngine.UI;
-using UnityEngine.UI;
 
 public class StorePay : MonoBehaviour {
 
@@ -10,7 +9,7 @@ public class StorePay : MonoBehaviour {
     /// Serializable lets Unity show and save these fields in the Inspector.
     /// </summary>
     [Serializable]
-    public struct GarnozoStruct
+    public struct SignInDayStruct
     {
         public GameObject Day;
         public Button SignInButton;
