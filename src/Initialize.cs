@@ -28,8 +28,7 @@ public class Initialize : MonoBehaviour
     // 此方法要提供一个字符串类型的参数
     public void SetBillingNum(string strNum)
     { 
-        int i = int.Parse(strNum);
-        AllManage.CLID = i;
+        AllManage.CLID = int.Parse(strNum);
     }
 
 }
