@@ -389,10 +389,10 @@ public class PayControl : MonoBehaviour
 
         //调用SDK
         using (AndroidJavaClass player = new AndroidJavaClass("com.unity3d.player.UnityPlayer"))
-        using (AndroidJavaObject ojb = player.GetStatic<AndroidJavaObject>("currentActivity"))
+        using (AndroidJavaObject activity = player.GetStatic<AndroidJavaObject>("currentActivity"))
         {
             // 参数：道具ID、金额、道具名称。
-            ojb.Call("Pay", this.propID.ToString(), this.money.ToString(), this.propName.ToString());
+            activity.Call("Pay", this.propID.ToString(), this.money.ToString(), this.propName.ToString());
         }
     }
     #endregion
